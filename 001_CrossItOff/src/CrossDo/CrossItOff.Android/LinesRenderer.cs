@@ -1,0 +1,110 @@
+using System;
+using CrossItOff.Models;
+using SkiaSharp;
+using SkiaSharp.Views.Forms;
+using System.Linq;
+using Xamarin.Forms;
+
+namespace CrossItOff
+{
+    public class LinesRenderer : SkiaScene.ISKSceneRenderer
+    {
+        private SKPaint _paint = new SKPaint
+        {
+            Style = SKPaintStyle.Stroke,
+            StrokeCap = SKStrokeCap.Round,
+            StrokeJoin = SKStrokeJoin.Round,
+            IsAntialias = true,
+        };
+
+
+        void SkiaScene.ISKSceneRenderer.Render(SKCanvas canvas, float angleInRadians, SKPoint center, float scale)
+        {
+            var all = MainPage.Actions.ToArray().Reverse().ToList();
+
+            for (int i = 0; i < all.Count; i++)
+            {
+                var t = all[i];
+
+                if (t is CrossItOff.Models.FingerPaintPolyline)
+                {
+                    var polyline = t as CrossItOff.Models.FingerPaintPolyline;
+
+                    _paint.Color = polyline.StrokeColor.ToSKColor();
+                    _paint.StrokeWidth = polyline.StrokeWidth;
+                    _paint.BlendMode = polyline.BlendMode;
+                    canvas.DrawPath(polyline.Path, _paint);
+                }
+                else if (t is PaintText)
+                {
+                    try
+                    {
+                        var polyline = t as PaintText;
+                        SKTypeface typeface;
+                        if (polyline.FontPick.ttf != null)
+                        {
+                            typeface = App.Utils.GetSkiaTypefaceFromAssetFont(polyline.FontPick.ttf);
+                        }
+                        else
+                        {
+                            typeface = SKTypeface.FromFamilyName(
+                                polyline.FontPick.Name,
+                                polyline.FontAttributes.HasFlag(FontAttributes.Bold) ? SKFontStyleWeight.Bold : SKFontStyleWeight.Normal,
+                                SKFontStyleWidth.Normal,
+                                 polyline.FontAttributes.HasFlag(FontAttributes.Italic) ? SKFontStyleSlant.Italic : SKFontStyleSlant.Upright
+                            );
+                        }
+
+                        var sKPaint = new SKPaint
+                        {
+                            Color = polyline.TextColor.ToSKColor(),
+                            Style = SKPaintStyle.Fill,
+                            BlendMode = polyline.BlendMode,
+                            TextSize = polyline.TextSize,
+                            Typeface = typeface
+                        };
+
+                        DrawString(polyline.Text, canvas, sKPaint, polyline.Location);
+                    }
+                    catch(Exception ex)
+                    {
+                        Console.WriteLine(ex.ToString());
+                    }
+                    
+                }
+
+            }
+
+            foreach (var polyline in MainPage.InProgressPolylines.Values)
+            {
+
+                _paint.Color = polyline.StrokeColor.ToSKColor();
+                _paint.StrokeWidth = polyline.StrokeWidth;
+                _paint.BlendMode = polyline.BlendMode;
+                canvas.DrawPath(polyline.Path, _paint);
+            }
+
+            var erased = new SKPaint() { BlendMode = SKBlendMode.DstOver };
+            canvas.DrawBitmap(MainPage.Bitmap, MainPage.BitmapX, MainPage.BitmapY, erased);
+
+        }
+
+
+
+        void DrawString(string text, SKCanvas canvas, SKPaint paint, SKPoint location)
+        {
+            string[] T = text.Split('\n');
+            int sum = 0;
+            SKRect SKR = new SKRect();
+
+            for (int i = 0; i < T.Length; i++)
+            {
+                canvas.DrawText(T[i], location.X, location.Y + sum, paint);
+                paint.MeasureText(T[i], ref SKR);
+                double d = SKR.Height * 0.3;
+                sum += (int)SKR.Height + (int)d;
+            }
+        }
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace CrossItOff {
+    public enum Feature {
+        Zoom,
+        Write,
+        Unknown
+    }
+}
