@@ -4,6 +4,8 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(CrossItOff.AdBanner), typeof(CrossItOff.Droid.AdBannerRenderer))]
+
 namespace CrossItOff.Droid
 {
 	public class AdBannerRenderer : ViewRenderer

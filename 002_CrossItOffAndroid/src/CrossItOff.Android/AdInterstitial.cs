@@ -2,6 +2,8 @@ using Android.App;
 using Android.Gms.Ads;
 using System;
 
+[assembly: Xamarin.Forms.Dependency(typeof(CrossItOff.Droid.AdInterstitial))]
+
 namespace CrossItOff.Droid
 {
     internal class Listener : AdListener

@@ -3,6 +3,8 @@ using Android.Gms.Ads.Reward;
 using Android.Runtime;
 using System;
 
+[assembly: Xamarin.Forms.Dependency(typeof(CrossItOff.Droid.AdRewarded))]
+
 namespace CrossItOff.Droid
 {
 

@@ -18,6 +18,8 @@ using Xamarin.Forms;
 using Bitmap = Android.Graphics.Bitmap;
 using File = Java.IO.File;
 
+[assembly: Dependency(typeof(CrossItOff.Droid.DependencyUtils))]
+
 namespace CrossItOff.Droid
 {
 	public class DependencyUtils : IDependencyUtils

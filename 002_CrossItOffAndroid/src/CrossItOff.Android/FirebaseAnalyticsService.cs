@@ -4,6 +4,8 @@ using Firebase.Analytics;
 using System.Collections.Generic;
 using Xamarin.Essentials;
 
+[assembly: Xamarin.Forms.Dependency(typeof(CrossItOff.Droid.FirebaseAnalyticsService))]
+
 namespace CrossItOff.Droid
 {
 	public class FirebaseAnalyticsService : IFirebaseAnalyticsService

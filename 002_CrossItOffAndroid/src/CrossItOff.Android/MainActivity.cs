@@ -11,7 +11,7 @@ namespace CrossItOff.Droid
 {
     [Activity(Label = "@string/app_name",
                Theme = "@style/MainTheme",
-               MainLauncher = false,
+               MainLauncher = true,
                ScreenOrientation = ScreenOrientation.Portrait,
                ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize)]
     public class MainActivity : FormsAppCompatActivity

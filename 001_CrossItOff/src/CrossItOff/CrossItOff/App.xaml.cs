@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using CrossItOff.Models;
-using CrossItOff.Views;
 using Plugin.StoreReview;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;

@@ -1,0 +1,5 @@
+namespace CrossItOff {
+    public interface IAdRewarded {
+        void ShowAd();
+    }
+}

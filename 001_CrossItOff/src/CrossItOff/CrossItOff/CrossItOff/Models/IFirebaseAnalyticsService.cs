@@ -1,0 +1,5 @@
+namespace CrossItOff.Models {
+    public interface IFirebaseAnalyticsService {
+        void LogEvent(string eventId);
+    }
+}

@@ -1,0 +1,175 @@
+// Stand-in device: a 360 x 640 dp phone at density 2 that starts the app's launcher activity and takes the commands a user gives it.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Activity = Android.App.Activity;
+using ActivityAttribute = Android.App.ActivityAttribute;
+using Instrumentation = Android.App.Instrumentation;
+using KeyEvent = Android.Views.KeyEvent;
+using KeyEventActions = Android.Views.KeyEventActions;
+using Keycode = Android.Views.Keycode;
+using MotionEvent = Android.Views.MotionEvent;
+using MotionEventActions = Android.Views.MotionEventActions;
+using Plugin.Media;
+using Rg.Plugins.Popup.Services;
+using SkiaSharp;
+using SkiaSharp.Views.Forms;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xamarin.Forms.Platform.Android;
+
+namespace AndroidHost
+{
+    public class Phone
+    {
+        long _downTime;
+
+        public Phone()
+        {
+            Device.Info = new DeviceInfo { ScaledScreenSize = new Size(360, 640), ScalingFactor = 2 };
+            Startup = Run(() =>
+            {
+                var launcher = Assembly.Load("CrossItOff.Android").GetTypes()
+                    .First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+                Activity = (Activity)Activator.CreateInstance(launcher);
+                new Instrumentation().CallActivityOnCreate(Activity, null);
+            });
+        }
+
+        public Activity Activity { get; private set; }
+        public string Startup { get; }
+
+        public Page ShownPage => (Page)PopupNavigation.Instance.PopupStack.LastOrDefault()
+            ?? Application.Current.MainPage.Navigation.ModalStack.LastOrDefault() ?? Application.Current.MainPage;
+
+        public string Command(string line)
+        {
+            var parts = line.Trim().Split(' ', 2);
+            var argument = parts.Length > 1 ? parts[1] : "";
+            return Run(() =>
+            {
+                switch (parts[0])
+                {
+                    case "screen":
+                        Print(ShownPage, "");
+                        break;
+                    case "tap":
+                        Tap(argument);
+                        break;
+                    case "touch":
+                        Touch(argument.Split(' '));
+                        break;
+                    case "type":
+                        var text = argument.Split(' ', 2);
+                        Find(text[0]).GetType().GetProperty("Text").SetValue(Find(text[0]), text.Length > 1 ? text[1].Replace("\\n", "\n") : "");
+                        break;
+                    case "slide":
+                        var slide = argument.Split(' ');
+                        var slider = (Slider)(Find(slide[0]) ?? All(ShownPage).OfType<Slider>().FirstOrDefault(s => s.IsVisible));
+                        slider.Value = double.Parse(slide[1], CultureInfo.InvariantCulture);
+                        break;
+                    case "answer":
+                        if (!Alert.Answer(argument))
+                        {
+                            Console.WriteLine("no alert has " + argument);
+                        }
+                        break;
+                    case "photo":
+                        CrossMedia.DevicePhotoPath = argument == "" ? null : Path.GetFullPath(argument);
+                        break;
+                    case "back":
+                        Activity.OnKeyDown(Keycode.Back, new KeyEvent(KeyEventActions.Down, Keycode.Back));
+                        break;
+                    case "shot":
+                        var frame = All(Application.Current.MainPage).OfType<SKCanvasView>().First().LastFrame;
+                        using (var file = File.Create(argument))
+                        {
+                            frame.Encode(SKEncodedImageFormat.Png, 100).SaveTo(file);
+                        }
+                        Console.WriteLine($"shot: {argument} {frame.Width}x{frame.Height}");
+                        break;
+                    default:
+                        Console.WriteLine("commands: screen, tap NAME|TEXT, touch ID pressed|moved|released|cancelled X Y, type NAME TEXT, slide NAME|Slider VALUE, answer TEXT, photo PATH, back, shot FILE, quit");
+                        break;
+                }
+            });
+        }
+
+        static string Run(Action action)
+        {
+            var output = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                MainLoop.Post(action);
+                MainLoop.RunUntilIdle();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
+        }
+
+        static IEnumerable<Element> All(Element element) => new[] { element }.Concat(element.LogicalChildren.SelectMany(All));
+
+        Element Find(string name) => All(ShownPage).FirstOrDefault(e => e.StyleId == name);
+
+        static void Print(Element element, string indent)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+            {
+                return;
+            }
+            var text = element.GetType().GetProperty("Text")?.GetValue(element) as string;
+            Console.WriteLine(indent + element.GetType().Name + (element.StyleId != null ? " #" + element.StyleId : "") + (text != null ? $" \"{text}\"" : ""));
+            foreach (var child in element.LogicalChildren)
+            {
+                Print(child, indent + "  ");
+            }
+        }
+
+        void Tap(string target)
+        {
+            var element = Find(target) ?? All(ShownPage).FirstOrDefault(e => (e as VisualElement)?.IsVisible != false
+                && e.GetType().GetProperty("Text")?.GetValue(e) as string == target);
+            if (element is Button button)
+            {
+                button.SendClicked();
+            }
+            else if (element?.GetType().GetProperty("GestureRecognizers")?.GetValue(element) is IList<IGestureRecognizer> gestures)
+            {
+                foreach (var tap in gestures.OfType<TapGestureRecognizer>().ToList())
+                {
+                    tap.SendTapped(element as View ?? (View)element.Parent);
+                }
+            }
+            else
+            {
+                Console.WriteLine("nothing to tap: " + target);
+            }
+        }
+
+        void Touch(string[] args)
+        {
+            var action = args[1] switch
+            {
+                "pressed" => MotionEventActions.Down,
+                "moved" => MotionEventActions.Move,
+                "released" => MotionEventActions.Up,
+                _ => MotionEventActions.Cancel
+            };
+            var time = Environment.TickCount64;
+            if (action == MotionEventActions.Down)
+            {
+                _downTime = time;
+            }
+            var motion = MotionEvent.Obtain(_downTime, time, action, int.Parse(args[0]), float.Parse(args[2], CultureInfo.InvariantCulture), float.Parse(args[3], CultureInfo.InvariantCulture));
+            ((FormsAppCompatActivity)Activity).NativeViews.FirstOrDefault(v => v.DispatchTouchEvent(motion));
+        }
+    }
+}
