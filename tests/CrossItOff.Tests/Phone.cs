@@ -45,6 +45,10 @@ namespace CrossItOff.Tests
             return SKBitmap.Decode(file);
         }
 
+        public static bool Near(SKColor expected, SKColor actual, int tolerance = 16) =>
+            System.Math.Abs(expected.Red - actual.Red) <= tolerance && System.Math.Abs(expected.Green - actual.Green) <= tolerance
+            && System.Math.Abs(expected.Blue - actual.Blue) <= tolerance && System.Math.Abs(expected.Alpha - actual.Alpha) <= tolerance;
+
         public static string NewStorage()
         {
             var folder = Path.Combine(Path.GetTempPath(), "crossitoff-tests", Guid.NewGuid().ToString("N"), "storage");

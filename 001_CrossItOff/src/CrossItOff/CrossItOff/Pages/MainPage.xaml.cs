@@ -145,7 +145,7 @@ namespace CrossItOff
 
         private void ResetScene()
         {
-            _saveFlag = true;
+            _saveFlag = false;
             InProgressPolylines.Clear();
             Actions.Clear();
         }
