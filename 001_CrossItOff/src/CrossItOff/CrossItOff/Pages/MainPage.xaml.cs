@@ -322,7 +322,7 @@ namespace CrossItOff
                     {
                         TouchActionType type = args.Type;
                         Point pt = args.Location;
-                        _touchGestureRecognizer.ProcessTouchEvent(args.Id, type, args.Location.ToSKPoint());
+                        _touchGestureRecognizer.ProcessTouchEvent(args.Id, type, new SKPoint(ConvertToPixel((float)pt.X), ConvertToPixel((float)pt.Y)));
                     }
                     else if (_willWrite)
                     {
@@ -532,6 +532,11 @@ namespace CrossItOff
                 if (!menuOpened)
                 {
                     OpenDropdownButton();
+                }
+                else if ((sender == ZoomButton || sender == TextButton) && !Settings.DonatedEver && Settings.DateUnlockFeature <= DateTime.Now)
+                {
+                    CloseDropdownButtons();
+                    PopupNavigation.Instance.PushAsync(new DialogPage(sender == ZoomButton ? Feature.Zoom : Feature.Write));
                 }
                 else
                 {
