@@ -141,7 +141,7 @@ namespace AndroidHost
             {
                 button.SendClicked();
             }
-            else if (element?.GetType().GetProperty("GestureRecognizers")?.GetValue(element) is IList<IGestureRecognizer> gestures)
+            else if ((element as VisualElement)?.IsEnabled != false && element?.GetType().GetProperty("GestureRecognizers")?.GetValue(element) is IList<IGestureRecognizer> gestures)
             {
                 foreach (var tap in gestures.OfType<TapGestureRecognizer>().ToList())
                 {

@@ -49,6 +49,19 @@ namespace CrossItOff.Tests
             System.Math.Abs(expected.Red - actual.Red) <= tolerance && System.Math.Abs(expected.Green - actual.Green) <= tolerance
             && System.Math.Abs(expected.Blue - actual.Blue) <= tolerance && System.Math.Abs(expected.Alpha - actual.Alpha) <= tolerance;
 
+        public static int Count(SKBitmap shot, SKColor color, int left, int top, int right, int bottom)
+        {
+            int count = 0;
+            for (int x = left; x < right; x++)
+            {
+                for (int y = top; y < bottom; y++)
+                {
+                    count += Near(color, shot.GetPixel(x, y), 40) ? 1 : 0;
+                }
+            }
+            return count;
+        }
+
         public static string NewStorage()
         {
             var folder = Path.Combine(Path.GetTempPath(), "crossitoff-tests", Guid.NewGuid().ToString("N"), "storage");
