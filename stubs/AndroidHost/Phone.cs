@@ -119,14 +119,24 @@ namespace AndroidHost
 
         Element Find(string name) => All(ShownPage).FirstOrDefault(e => e.StyleId == name);
 
+        static string Name(Color color)
+        {
+            var argb = System.Drawing.Color.FromArgb((int)Math.Round(color.A * 255), (int)Math.Round(color.R * 255), (int)Math.Round(color.G * 255), (int)Math.Round(color.B * 255));
+            var known = Enum.GetValues<System.Drawing.KnownColor>().Select(System.Drawing.Color.FromKnownColor).FirstOrDefault(k => !k.IsSystemColor && k.ToArgb() == argb.ToArgb());
+            return known.IsEmpty ? "#" + argb.ToArgb().ToString("X8") : known.Name;
+        }
+
         static void Print(Element element, string indent)
         {
-            if (element is VisualElement visual && !visual.IsVisible)
+            var visual = element as VisualElement;
+            if (visual?.IsVisible == false)
             {
                 return;
             }
             var text = element.GetType().GetProperty("Text")?.GetValue(element) as string;
-            Console.WriteLine(indent + element.GetType().Name + (element.StyleId != null ? " #" + element.StyleId : "") + (text != null ? $" \"{text}\"" : ""));
+            Console.WriteLine(indent + element.GetType().Name + (element.StyleId != null ? " #" + element.StyleId : "") + (text != null ? $" \"{text}\"" : "")
+                + (visual != null && visual.BackgroundColor != Color.Default ? " bg=" + Name(visual.BackgroundColor) : "")
+                + (visual?.HeightRequest >= 0 ? " h=" + visual.HeightRequest : ""));
             foreach (var child in element.LogicalChildren)
             {
                 Print(child, indent + "  ");
@@ -135,8 +145,14 @@ namespace AndroidHost
 
         void Tap(string target)
         {
-            var element = Find(target) ?? All(ShownPage).FirstOrDefault(e => (e as VisualElement)?.IsVisible != false
-                && e.GetType().GetProperty("Text")?.GetValue(e) as string == target);
+            var visible = All(ShownPage).Where(e => (e as VisualElement)?.IsVisible != false).ToList();
+            var path = target.Split(':');
+            var element = Find(target) ?? visible.FirstOrDefault(e => e.GetType().GetProperty("Text")?.GetValue(e) as string == target)
+                ?? (path.Length == 2 && int.TryParse(path[1], out var n) ? visible.Where(e => e.GetType().Name == path[0]).ElementAtOrDefault(n - 1) : null);
+            while (element != null && !(element is Button) && element.GetType().GetProperty("GestureRecognizers")?.GetValue(element) is not IList<IGestureRecognizer> { Count: > 0 })
+            {
+                element = element.Parent;
+            }
             if (element is Button button)
             {
                 button.SendClicked();

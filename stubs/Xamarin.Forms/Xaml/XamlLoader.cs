@@ -262,7 +262,7 @@ namespace Xamarin.Forms.Xaml
             {
                 return Enum.Parse(type, text, true);
             }
-            if (type == typeof(double) && Enum.TryParse<NamedSize>(text, out var named) && Enum.IsDefined(named))
+            if (type == typeof(double) && char.IsLetter(text[0]) && Enum.TryParse<NamedSize>(text, out var named))
             {
                 return new[] { 14.0, 10, 14, 17, 22 }[(int)named];
             }
