@@ -242,7 +242,7 @@ namespace CrossItOff
                             {
                                 FileInfo photoInfo = Settings.CurrentImageIsFromGallery ? new FileInfo(Settings.LastGalleryPickedPath) : new FileInfo(Settings.LastPhotoTakenPath);
                                 var extension = string.IsNullOrEmpty(photoInfo.Extension) ? "jpg" : photoInfo.Extension;
-                                string filename = photoInfo.Name + "." + extension;
+                                string filename = Path.GetFileNameWithoutExtension(photoInfo.Name) + "." + extension.TrimStart('.');
                                 //we save the new path for future reference - it won't ovewrite.
                                 Settings.LastPhotoPath = App.Utils.Save(img, FileLocation.PicFolder, filename);
 
