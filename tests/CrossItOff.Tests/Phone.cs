@@ -14,12 +14,20 @@ namespace CrossItOff.Tests
     {
         readonly dynamic _phone;
 
-        public Phone(string storage, string networkCountry = "")
+        public Phone(string storage, string networkCountry = "", string purchase = null)
         {
             Storage = storage;
             Environment.SetEnvironmentVariable("ANDROID_STORAGE", storage);
             Environment.SetEnvironmentVariable("ANDROID_NETWORK_COUNTRY", networkCountry);
             var context = new Context();
+            if (purchase != null)
+            {
+                var billing = context.LoadFromAssemblyName(new AssemblyName("Plugin.InAppBilling"));
+                dynamic bought = Activator.CreateInstance(billing.GetType("Plugin.InAppBilling.InAppBillingPurchase"));
+                bought.ProductId = purchase;
+                bought.PurchaseToken = "token";
+                ((dynamic)billing.GetType("Plugin.InAppBilling.InAppBillingImplementation").GetField("Purchases").GetValue(null)).Add(bought);
+            }
             _phone = Activator.CreateInstance(context.LoadFromAssemblyName(new AssemblyName("AndroidHost")).GetType("AndroidHost.Phone"));
             Startup = _phone.Startup;
         }
