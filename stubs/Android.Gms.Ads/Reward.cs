@@ -1,64 +1,65 @@
 // Stand-in for Xamarin.GooglePlayServices.Ads (Android.Gms.Ads.Reward): a rewarded video that loads at once and plays to the end.
 using System;
 
-namespace Android.Gms.Ads.Reward;
-
-public interface IRewardItem
+namespace Android.Gms.Ads.Reward
 {
-    string Type { get; }
-    int Amount { get; }
-}
-
-public interface IRewardedVideoAdListener
-{
-    void OnRewarded(IRewardItem reward);
-    void OnRewardedVideoAdClosed();
-    void OnRewardedVideoAdFailedToLoad(int errorCode);
-    void OnRewardedVideoAdLeftApplication();
-    void OnRewardedVideoAdLoaded();
-    void OnRewardedVideoAdOpened();
-    void OnRewardedVideoStarted();
-    void OnRewardedVideoCompleted();
-}
-
-public interface IRewardedVideoAd
-{
-    IRewardedVideoAdListener RewardedVideoAdListener { get; set; }
-    string UserId { get; set; }
-    bool IsLoaded { get; }
-    void LoadAd(string adUnitId, AdRequest adRequest);
-    void Show();
-}
-
-internal sealed class RewardedVideoAd : IRewardedVideoAd, IRewardItem
-{
-    private string unitId;
-
-    public IRewardedVideoAdListener RewardedVideoAdListener { get; set; }
-    public string UserId { get; set; }
-    public bool IsLoaded { get; private set; }
-    public string Type => "reward";
-    public int Amount => 1;
-
-    public void LoadAd(string adUnitId, AdRequest adRequest)
+    public interface IRewardItem
     {
-        unitId = adUnitId;
-        IsLoaded = true;
-        RewardedVideoAdListener?.OnRewardedVideoAdLoaded();
+        string Type { get; }
+        int Amount { get; }
     }
 
-    public void Show()
+    public interface IRewardedVideoAdListener
     {
-        var listener = RewardedVideoAdListener;
-        if (IsLoaded)
+        void OnRewarded(IRewardItem reward);
+        void OnRewardedVideoAdClosed();
+        void OnRewardedVideoAdFailedToLoad(int errorCode);
+        void OnRewardedVideoAdLeftApplication();
+        void OnRewardedVideoAdLoaded();
+        void OnRewardedVideoAdOpened();
+        void OnRewardedVideoStarted();
+        void OnRewardedVideoCompleted();
+    }
+
+    public interface IRewardedVideoAd
+    {
+        IRewardedVideoAdListener RewardedVideoAdListener { get; set; }
+        string UserId { get; set; }
+        bool IsLoaded { get; }
+        void LoadAd(string adUnitId, AdRequest adRequest);
+        void Show();
+    }
+
+    internal sealed class RewardedVideoAd : IRewardedVideoAd, IRewardItem
+    {
+        private string unitId;
+
+        public IRewardedVideoAdListener RewardedVideoAdListener { get; set; }
+        public string UserId { get; set; }
+        public bool IsLoaded { get; private set; }
+        public string Type => "reward";
+        public int Amount => 1;
+
+        public void LoadAd(string adUnitId, AdRequest adRequest)
         {
-            IsLoaded = false;
-            Console.WriteLine("ad: rewarded " + unitId);
-            listener?.OnRewardedVideoAdOpened();
-            listener?.OnRewardedVideoStarted();
-            listener?.OnRewarded(this);
-            listener?.OnRewardedVideoCompleted();
-            listener?.OnRewardedVideoAdClosed();
+            unitId = adUnitId;
+            IsLoaded = true;
+            RewardedVideoAdListener?.OnRewardedVideoAdLoaded();
+        }
+
+        public void Show()
+        {
+            var listener = RewardedVideoAdListener;
+            if (IsLoaded)
+            {
+                IsLoaded = false;
+                Console.WriteLine("ad: rewarded " + unitId);
+                listener?.OnRewardedVideoAdOpened();
+                listener?.OnRewardedVideoStarted();
+                listener?.OnRewarded(this);
+                listener?.OnRewardedVideoCompleted();
+                listener?.OnRewardedVideoAdClosed();
+            }
         }
     }
 }

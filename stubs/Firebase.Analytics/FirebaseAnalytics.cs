@@ -4,15 +4,16 @@ using System.Linq;
 using Android.Content;
 using Android.OS;
 
-namespace Firebase.Analytics;
-
-public sealed class FirebaseAnalytics : Java.Lang.Object
+namespace Firebase.Analytics
 {
-    private static readonly FirebaseAnalytics instance = new FirebaseAnalytics();
+    public sealed class FirebaseAnalytics : Java.Lang.Object
+    {
+        private static readonly FirebaseAnalytics instance = new FirebaseAnalytics();
 
-    public static FirebaseAnalytics GetInstance(Context context) => instance;
-    public void SetUserId(string id) => Console.WriteLine("analytics: user " + id);
+        public static FirebaseAnalytics GetInstance(Context context) => instance;
+        public void SetUserId(string id) => Console.WriteLine("analytics: user " + id);
 
-    public void LogEvent(string name, Bundle parameters) =>
-        Console.WriteLine("analytics: " + name + string.Concat(parameters?.KeySet().Select(k => $" {k}={parameters.GetString(k)}") ?? Array.Empty<string>()));
+        public void LogEvent(string name, Bundle parameters) =>
+            Console.WriteLine("analytics: " + name + string.Concat(parameters?.KeySet().Select(k => $" {k}={parameters.GetString(k)}") ?? Array.Empty<string>()));
+    }
 }

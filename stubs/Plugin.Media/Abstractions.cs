@@ -4,53 +4,54 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace Plugin.Media.Abstractions;
-
-public enum PhotoSize
+namespace Plugin.Media.Abstractions
 {
-    Small,
-    Medium,
-    Large,
-    Full,
-    Custom,
-    MaxWidthHeight
-}
-
-public class PickMediaOptions
-{
-    public PhotoSize PhotoSize { get; set; } = PhotoSize.Full;
-    public int CompressionQuality { get; set; } = 100;
-}
-
-public class StoreCameraMediaOptions
-{
-    public PhotoSize PhotoSize { get; set; } = PhotoSize.Full;
-    public int CompressionQuality { get; set; } = 100;
-    public bool SaveToAlbum { get; set; }
-}
-
-public class MediaFile
-{
-    private readonly Func<Stream> streamGetter;
-    private readonly Func<Stream> streamGetterForExternalStorage;
-
-    public MediaFile(string path, Func<Stream> streamGetter, Func<Stream> streamGetterForExternalStorage = null, string albumPath = null)
+    public enum PhotoSize
     {
-        Path = path;
-        AlbumPath = albumPath;
-        this.streamGetter = streamGetter;
-        this.streamGetterForExternalStorage = streamGetterForExternalStorage ?? streamGetter;
+        Small,
+        Medium,
+        Large,
+        Full,
+        Custom,
+        MaxWidthHeight
     }
 
-    public string Path { get; }
-    public string AlbumPath { get; }
-    public Stream GetStream() => streamGetter();
-    public Stream GetStreamWithImageRotatedForExternalStorage() => streamGetterForExternalStorage();
-}
+    public class PickMediaOptions
+    {
+        public PhotoSize PhotoSize { get; set; } = PhotoSize.Full;
+        public int CompressionQuality { get; set; } = 100;
+    }
 
-public interface IMedia
-{
-    Task<bool> Initialize();
-    Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options, CancellationToken token = default);
-    Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null, CancellationToken token = default);
+    public class StoreCameraMediaOptions
+    {
+        public PhotoSize PhotoSize { get; set; } = PhotoSize.Full;
+        public int CompressionQuality { get; set; } = 100;
+        public bool SaveToAlbum { get; set; }
+    }
+
+    public class MediaFile
+    {
+        private readonly Func<Stream> streamGetter;
+        private readonly Func<Stream> streamGetterForExternalStorage;
+
+        public MediaFile(string path, Func<Stream> streamGetter, Func<Stream> streamGetterForExternalStorage = null, string albumPath = null)
+        {
+            Path = path;
+            AlbumPath = albumPath;
+            this.streamGetter = streamGetter;
+            this.streamGetterForExternalStorage = streamGetterForExternalStorage ?? streamGetter;
+        }
+
+        public string Path { get; }
+        public string AlbumPath { get; }
+        public Stream GetStream() => streamGetter();
+        public Stream GetStreamWithImageRotatedForExternalStorage() => streamGetterForExternalStorage();
+    }
+
+    public interface IMedia
+    {
+        Task<bool> Initialize();
+        Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options, CancellationToken token = default);
+        Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null, CancellationToken token = default);
+    }
 }

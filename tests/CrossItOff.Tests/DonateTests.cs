@@ -34,6 +34,7 @@ namespace CrossItOff.Tests
             Assert.Contains("#LabelHeader \"Donated already,thank you :)\"", phone.Do("tap DonateButton", "screen"));
             phone.Do("tap CloseButton", "photo " + Phone.Photo(phone.Storage, "w.jpg", SKColors.White), "tap OpenButton");
             Assert.DoesNotContain("ad:", phone.Do("tap SaveButton"));
+            Assert.StartsWith("MainPage", phone.Do("tap PencilButton", "tap ZoomButton", "screen"));
         }
 
         [Fact]

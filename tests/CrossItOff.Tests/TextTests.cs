@@ -1,3 +1,4 @@
+using System.IO;
 using SkiaSharp;
 using Xunit;
 
@@ -35,6 +36,26 @@ namespace CrossItOff.Tests
             shot = phone.Shot();
             Assert.Equal(0, Phone.Count(shot, DarkRed, 0, 600, 720, 900));
             Assert.True(Phone.Count(shot, DarkRed, 100, 460, 200, 505) > 200);
+        }
+
+        [Fact]
+        public void TextSizeStaysWithinFourteenAndThirtyEight()
+        {
+            var phone = new Phone(Phone.NewStorage());
+            var prefs = Path.Combine(phone.Storage, "data/data/com.cytedor.tachalo/shared_prefs/xamarin.essentials.json");
+            phone.Do("photo " + Phone.Photo(phone.Storage, "w.jpg", SKColors.White, 400, 300), "tap OpenButton");
+            phone.Do("tap PencilButton", "tap TextButton", "tap WatchButton", "tap PencilButton", "tap TextButton", "touch 1 pressed 100 500", "touch 1 released 100 500");
+
+            for (int i = 0; i < 12; i++)
+            {
+                phone.Do("tap ButtonSizeBig");
+            }
+            Assert.Contains("\"textSizeKey\":\"38\"", File.ReadAllText(prefs));
+            for (int i = 0; i < 13; i++)
+            {
+                phone.Do("tap ButtonSizeSmall");
+            }
+            Assert.Contains("\"textSizeKey\":\"14\"", File.ReadAllText(prefs));
         }
     }
 }

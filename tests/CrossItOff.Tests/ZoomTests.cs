@@ -31,5 +31,20 @@ namespace CrossItOff.Tests
             Assert.True(Phone.Near(new SKColor(0x8B, 0, 0), shot.GetPixel(350, 640)));
             Assert.True(Phone.Near(SKColors.Blue, shot.GetPixel(350, 700)));
         }
+
+        [Fact]
+        public void PinchZoomStopsAtThreeTimes()
+        {
+            var phone = new Phone(Phone.NewStorage());
+            phone.Do("photo " + Phone.Photo(phone.Storage, "w.jpg", SKColors.White, 400, 300), "tap OpenButton");
+            phone.Do("touch 1 pressed 0 640", "touch 1 moved 720 640", "touch 1 released 720 640");
+            phone.Do("tap PencilButton", "tap ZoomButton", "tap WatchButton", "tap PencilButton", "tap ZoomButton");
+
+            phone.Do("touch 1 pressed 340 640", "touch 2 pressed 380 640", "touch 1 moved 40 640", "touch 2 moved 680 640",
+                "touch 1 released 40 640", "touch 2 released 680 640");
+            var shot = phone.Shot();
+            Assert.True(Phone.Near(new SKColor(0x8B, 0, 0), shot.GetPixel(360, 668)));
+            Assert.True(Phone.Near(SKColors.White, shot.GetPixel(360, 673)));
+        }
     }
 }
