@@ -66,8 +66,8 @@ namespace Xamarin.Forms
 
     public struct LayoutOptions
     {
-        public static readonly LayoutOptions Start = new LayoutOptions(), Center = new LayoutOptions(), End = new LayoutOptions(), Fill = new LayoutOptions(),
-            StartAndExpand = new LayoutOptions(), CenterAndExpand = new LayoutOptions(), EndAndExpand = new LayoutOptions(), FillAndExpand = new LayoutOptions();
+        public static readonly LayoutOptions Start = new LayoutOptions(), Center = new LayoutOptions(), End = new LayoutOptions(),
+            CenterAndExpand = new LayoutOptions(), EndAndExpand = new LayoutOptions(), FillAndExpand = new LayoutOptions();
     }
 
     public enum GridUnitType { Absolute, Star, Auto }

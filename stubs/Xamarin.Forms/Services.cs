@@ -96,8 +96,7 @@ namespace Xamarin.Forms
 
     public class Easing
     {
-        public static readonly Easing Linear = new Easing(), SinIn = new Easing(), SinOut = new Easing(), SinInOut = new Easing(),
-            CubicIn = new Easing(), CubicOut = new Easing(), CubicInOut = new Easing(), SpringIn = new Easing(), SpringOut = new Easing();
+        public static readonly Easing SinIn = new Easing(), SinOut = new Easing();
     }
 
     public static class ViewExtensions
