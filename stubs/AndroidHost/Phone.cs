@@ -121,7 +121,8 @@ namespace AndroidHost
 
         static string Name(Color color)
         {
-            var argb = System.Drawing.Color.FromArgb((int)Math.Round(color.A * 255), (int)Math.Round(color.R * 255), (int)Math.Round(color.G * 255), (int)Math.Round(color.B * 255));
+            var c = color.ToSKColor();
+            var argb = System.Drawing.Color.FromArgb(c.Alpha, c.Red, c.Green, c.Blue);
             var known = Enum.GetValues<System.Drawing.KnownColor>().Select(System.Drawing.Color.FromKnownColor).FirstOrDefault(k => !k.IsSystemColor && k.ToArgb() == argb.ToArgb());
             return known.IsEmpty ? "#" + argb.ToArgb().ToString("X8") : known.Name;
         }

@@ -29,14 +29,13 @@ namespace Android.Runtime
         public static string Dir(params string[] parts) =>
             Directory.CreateDirectory(Path.Combine(parts.Where(p => !string.IsNullOrEmpty(p)).Prepend(StorageRoot).ToArray())).FullName;
 
-        private static XElement Manifest
+        private static readonly Lazy<XElement> InstalledManifest = new Lazy<XElement>(() =>
         {
-            get
-            {
-                var file = Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml");
-                return File.Exists(file) ? XDocument.Load(file).Root : new XElement("manifest");
-            }
-        }
+            var file = Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml");
+            return File.Exists(file) ? XDocument.Load(file).Root : new XElement("manifest");
+        });
+
+        private static XElement Manifest => InstalledManifest.Value;
 
         public static string PackageName => (string)Manifest.Attribute("package") ?? "app";
 

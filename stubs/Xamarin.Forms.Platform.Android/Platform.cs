@@ -12,11 +12,8 @@ namespace Xamarin.Forms
 {
     public static class Forms
     {
-        public static Context Context { get; private set; }
-
         public static void Init(Context activity, Bundle bundle)
         {
-            Context = activity;
         }
     }
 }
@@ -34,13 +31,12 @@ namespace Xamarin.Forms.Platform.Android
         {
             var page = application.MainPage;
             page.Layout(new Rectangle(0, 0, Device.Info.ScaledScreenSize.Width, Device.Info.ScaledScreenSize.Height));
-            Attach(page);
+            Attach(page, AssemblyLoadContext.GetLoadContext(GetType().Assembly).Assemblies.Where(a => !a.IsDynamic).ToList());
             page.SendAppearing();
         }
 
-        void Attach(Element element)
+        void Attach(Element element, List<Assembly> exports)
         {
-            var exports = AssemblyLoadContext.GetLoadContext(GetType().Assembly).Assemblies.Where(a => !a.IsDynamic).ToList();
             var renderer = exports.SelectMany(a => a.GetCustomAttributes<ExportRendererAttribute>()).FirstOrDefault(r => r.Handler == element.GetType());
             if (renderer != null)
             {
@@ -62,7 +58,7 @@ namespace Xamarin.Forms.Platform.Android
             }
             foreach (var child in element.LogicalChildren)
             {
-                Attach(child);
+                Attach(child, exports);
             }
         }
     }
@@ -121,7 +117,7 @@ namespace Xamarin.Forms.Platform.Android
     {
         public ViewGroup Container { get; private set; }
         public global::Android.Views.View Control { get; private set; }
-        public new Element Element { get; private set; }
+        public Element Element { get; private set; }
 
         internal void Attach(Element element, ViewGroup container)
         {

@@ -211,13 +211,7 @@ namespace Xamarin.Forms
         }
         public ResourceDictionary Resources { get; set; }
         public IList<Behavior> Behaviors => _behaviors;
-        public bool IsFocused { get; private set; }
-
-        public bool Focus()
-        {
-            IsFocused = true;
-            return true;
-        }
+        public bool Focus() => true;
 
         public void Layout(Rectangle bounds)
         {
@@ -293,7 +287,6 @@ namespace Xamarin.Forms
 
     public class Effect
     {
-        public Element Element { get; internal set; }
         public string ResolveId { get; protected set; }
     }
 

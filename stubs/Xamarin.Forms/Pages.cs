@@ -181,8 +181,6 @@ namespace Xamarin.Forms
     {
         static readonly List<(string Text, string[] Buttons, TaskCompletionSource<string> Answer)> Pending = new List<(string, string[], TaskCompletionSource<string>)>();
 
-        public static IReadOnlyList<string> Open => Pending.Select(p => p.Text).ToList();
-
         internal static Task<string> Show(string title, string message, string accept, string cancel)
         {
             var buttons = new[] { accept, cancel }.Where(b => b != null).ToArray();

@@ -19,10 +19,6 @@ namespace Xamarin.Forms
 
     public static class Device
     {
-        public const string Android = "Android";
-
-        public static string RuntimePlatform => Android;
-
         public static DeviceInfo Info { get; set; } = new DeviceInfo();
 
         public static void BeginInvokeOnMainThread(Action action) => MainLoop.Post(action);

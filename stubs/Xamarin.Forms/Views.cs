@@ -114,9 +114,22 @@ namespace Xamarin.Forms
         public FontAttributes FontAttributes { get; set; }
         public TextAlignment HorizontalTextAlignment { get; set; }
         public TextDecorations TextDecorations { get; set; }
-        public FormattedString FormattedText { get; set; }
+        FormattedString _formattedText;
 
-        internal override IEnumerable<Element> Items() => FormattedText?.Spans.Select(s => { s.Parent = this; return (Element)s; }) ?? base.Items();
+        public FormattedString FormattedText
+        {
+            get => _formattedText;
+            set
+            {
+                _formattedText = value;
+                foreach (var span in value?.Spans ?? new List<Span>())
+                {
+                    span.Parent = this;
+                }
+            }
+        }
+
+        internal override IEnumerable<Element> Items() => _formattedText?.Spans ?? base.Items();
     }
 
     public class Button : View
