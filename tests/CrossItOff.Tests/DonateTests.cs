@@ -9,7 +9,7 @@ namespace CrossItOff.Tests
         public void DonatePageListsTheCatalogAndTheUnpaidStoreRefusesSoAdsStay()
         {
             var phone = new Phone(Phone.NewStorage());
-            var page = phone.Do("tap DonateButton", "screen");
+            var page = phone.Do("answer Cancel", "tap DonateButton", "screen");
             Assert.StartsWith("DonatePage", page);
             Assert.Contains("#LabelHeader \"Donate\"", page);
             Assert.Contains("Label \"Coffee\"", page);

@@ -6,32 +6,30 @@ namespace CrossItOff.Tests
 {
     public class PromptTests
     {
-        static string LongAgoUser()
-        {
-            var storage = Phone.NewStorage();
-            var prefs = Path.Combine(storage, "data/data/com.cytedor.tachalo/shared_prefs");
-            Directory.CreateDirectory(prefs);
-            var longAgo = DateTime.Now.AddDays(-30).ToBinary();
-            File.WriteAllText(Path.Combine(prefs, "xamarin.essentials.json"), $"{{\"date_ask_review_key\":\"{longAgo}\",\"date_ask_donate_key\":\"{longAgo}\"}}");
-            return storage;
-        }
+        static string Prefs(string storage) => Path.Combine(storage, "data/data/com.cytedor.tachalo/shared_prefs/xamarin.essentials.json");
 
         [Fact]
-        public void ReviewThenDonatePromptsComeOnceTheirDatesArePastAndNotWhereTheStoreIsNotAllowed()
+        public void FirstStartAsksForADonationOnceAndTheReviewPromptComesWhenItsDateIsPastButNotWhereTheStoreIsNotAllowed()
         {
-            var storage = LongAgoUser();
+            var storage = Phone.NewStorage();
             Assert.DoesNotContain("alert", new Phone(storage, "cn").Startup);
 
             var phone = new Phone(storage);
+            Assert.Contains("alert: : Donate To App [Ok] [Cancel]", phone.Startup);
+            Assert.DoesNotContain("Leave A Review", phone.Startup);
+            Assert.StartsWith("DonatePage", phone.Do("answer Ok", "screen"));
+            Assert.Contains("date_ask_review_key", File.ReadAllText(Prefs(storage)));
+            Assert.Contains("date_ask_donate_key", File.ReadAllText(Prefs(storage)));
+            Assert.DoesNotContain("alert", new Phone(storage).Startup);
+
+            storage = Phone.NewStorage();
+            Directory.CreateDirectory(Path.GetDirectoryName(Prefs(storage)));
+            File.WriteAllText(Prefs(storage), $"{{\"date_ask_review_key\":\"{DateTime.Now.AddDays(-30).ToBinary()}\"}}");
+            phone = new Phone(storage);
             Assert.Contains("alert: : Leave A Review [Ok] [Cancel]", phone.Startup);
             Assert.DoesNotContain("Donate To App", phone.Startup);
             Assert.Contains("review: market://details?id=YOUR_STORE_APP_ID", phone.Do("answer Ok"));
-
-            phone = new Phone(storage);
-            Assert.Contains("alert: : Donate To App [Ok] [Cancel]", phone.Startup);
-            Assert.StartsWith("DonatePage", phone.Do("answer Ok", "screen"));
-
-            Assert.DoesNotContain("alert", new Phone(storage).Startup);
+            Assert.DoesNotContain("Leave A Review", new Phone(storage).Startup);
         }
 
         [Fact]

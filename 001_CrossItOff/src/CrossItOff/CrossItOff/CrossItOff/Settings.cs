@@ -20,12 +20,12 @@ namespace CrossItOff {
 
         static readonly string LastPhotoPathDefault;
         public static DateTime DateAskReview {
-            get => Preferences.Get("date_ask_review_key", DateTime.Now).ToLocalTime();
+            get => Preferences.Get("date_ask_review_key", DateTime.MinValue).ToLocalTime();
             set => Preferences.Set("date_ask_review_key", value);
         }
 
         public static DateTime DateAskDonate {
-            get => Preferences.Get("date_ask_donate_key", DateTime.Now).ToLocalTime();
+            get => Preferences.Get("date_ask_donate_key", DateTime.MinValue).ToLocalTime();
             set => Preferences.Set("date_ask_donate_key", value);
         }
 
