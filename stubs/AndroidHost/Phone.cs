@@ -26,6 +26,7 @@ namespace AndroidHost
     public class Phone
     {
         long _downTime;
+        readonly List<(int Id, float X, float Y)> _fingers = new List<(int Id, float X, float Y)>();
 
         public Phone()
         {
@@ -173,11 +174,13 @@ namespace AndroidHost
 
         void Touch(string[] args)
         {
+            int id = int.Parse(args[0]);
+            int index = _fingers.FindIndex(f => f.Id == id);
             var action = args[1] switch
             {
-                "pressed" => MotionEventActions.Down,
+                "pressed" => _fingers.Count == 0 ? MotionEventActions.Down : MotionEventActions.PointerDown,
                 "moved" => MotionEventActions.Move,
-                "released" => MotionEventActions.Up,
+                "released" => _fingers.Count <= 1 ? MotionEventActions.Up : MotionEventActions.PointerUp,
                 _ => MotionEventActions.Cancel
             };
             var time = Environment.TickCount64;
@@ -185,7 +188,25 @@ namespace AndroidHost
             {
                 _downTime = time;
             }
-            var motion = MotionEvent.Obtain(_downTime, time, action, int.Parse(args[0]), float.Parse(args[2], CultureInfo.InvariantCulture), float.Parse(args[3], CultureInfo.InvariantCulture));
+            if (index < 0)
+            {
+                index = _fingers.Count;
+                _fingers.Add((id, 0, 0));
+            }
+            _fingers[index] = (id, float.Parse(args[2], CultureInfo.InvariantCulture), float.Parse(args[3], CultureInfo.InvariantCulture));
+            if (action == MotionEventActions.PointerDown || action == MotionEventActions.PointerUp)
+            {
+                action = (MotionEventActions)((int)action | index << 8);
+            }
+            var motion = MotionEvent.Obtain(_downTime, time, action, _fingers.Select(f => f.Id).ToArray(), _fingers.Select(f => f.X).ToArray(), _fingers.Select(f => f.Y).ToArray());
+            if (args[1] == "released")
+            {
+                _fingers.RemoveAt(index);
+            }
+            else if (action == MotionEventActions.Cancel)
+            {
+                _fingers.Clear();
+            }
             ((FormsAppCompatActivity)Activity).NativeViews.FirstOrDefault(v => v.DispatchTouchEvent(motion));
         }
     }

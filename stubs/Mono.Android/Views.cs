@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android (Android.Views): keys, views with touch events and one-finger motion events.
+// Stand-in for Mono.Android (Android.Views): keys, views with touch events and motion events that carry every finger down.
 using System;
 
 namespace Android.Views
@@ -31,27 +31,26 @@ namespace Android.Views
 
     public sealed class MotionEvent : Java.Lang.Object
     {
-        private readonly int pointerId;
+        private readonly int[] pointerIds;
+        private readonly float[] xs;
+        private readonly float[] ys;
 
-        private MotionEvent(MotionEventActions action, int pointerId, float x, float y)
+        private MotionEvent(MotionEventActions action, int[] pointerIds, float[] xs, float[] ys)
         {
             Action = action;
-            this.pointerId = pointerId;
-            X = x;
-            Y = y;
+            this.pointerIds = pointerIds;
+            this.xs = xs;
+            this.ys = ys;
         }
 
-        public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action, 0, x, y);
-        public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, int pointerId, float x, float y) => new MotionEvent(action, pointerId, x, y);
+        public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, int[] pointerIds, float[] xs, float[] ys) => new MotionEvent(action, pointerIds, xs, ys);
         public MotionEventActions Action { get; }
         public MotionEventActions ActionMasked => (MotionEventActions)((int)Action & 0xff);
-        public int ActionIndex => 0;
-        public int PointerCount => 1;
-        public float X { get; }
-        public float Y { get; }
-        public int GetPointerId(int pointerIndex) => pointerId;
-        public float GetX(int pointerIndex) => X;
-        public float GetY(int pointerIndex) => Y;
+        public int ActionIndex => ((int)Action >> 8) & 0xff;
+        public int PointerCount => pointerIds.Length;
+        public int GetPointerId(int pointerIndex) => pointerIds[pointerIndex];
+        public float GetX(int pointerIndex) => xs[pointerIndex];
+        public float GetY(int pointerIndex) => ys[pointerIndex];
     }
 
     public class View : Java.Lang.Object

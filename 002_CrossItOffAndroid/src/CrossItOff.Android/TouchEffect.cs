@@ -42,14 +42,22 @@ namespace CrossItOff.Droid
 					touchEffect.OnTouchAction(Element, new TouchActionEventArgs(id, TouchActionType.Pressed, point, true));
 					break;
 				case MotionEventActions.Move:
-					touchEffect.OnTouchAction(Element, new TouchActionEventArgs(id, TouchActionType.Moved, point, true));
+					for (pointerIndex = 0; pointerIndex < motionEvent.PointerCount; pointerIndex++)
+					{
+						point = new Point(motionEvent.GetX(pointerIndex) / density, motionEvent.GetY(pointerIndex) / density);
+						touchEffect.OnTouchAction(Element, new TouchActionEventArgs(motionEvent.GetPointerId(pointerIndex), TouchActionType.Moved, point, true));
+					}
 					break;
 				case MotionEventActions.Up:
 				case MotionEventActions.PointerUp:
 					touchEffect.OnTouchAction(Element, new TouchActionEventArgs(id, TouchActionType.Released, point, false));
 					break;
 				case MotionEventActions.Cancel:
-					touchEffect.OnTouchAction(Element, new TouchActionEventArgs(id, TouchActionType.Cancelled, point, false));
+					for (pointerIndex = 0; pointerIndex < motionEvent.PointerCount; pointerIndex++)
+					{
+						point = new Point(motionEvent.GetX(pointerIndex) / density, motionEvent.GetY(pointerIndex) / density);
+						touchEffect.OnTouchAction(Element, new TouchActionEventArgs(motionEvent.GetPointerId(pointerIndex), TouchActionType.Cancelled, point, false));
+					}
 					break;
 			}
 			args.Handled = true;
