@@ -101,6 +101,7 @@ namespace Xamarin.Essentials
     {
         static Version Version => (Platform.CurrentActivity?.GetType().Assembly ?? typeof(AppInfo).Assembly).GetName().Version;
 
+        public static string PackageName => Platform.CurrentActivity.PackageName;
         public static string VersionString => $"{Version.Major}.{Version.Minor}";
         public static string BuildString => Version.Build.ToString(CultureInfo.InvariantCulture);
     }

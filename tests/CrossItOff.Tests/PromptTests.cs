@@ -28,7 +28,7 @@ namespace CrossItOff.Tests
             phone = new Phone(storage);
             Assert.Contains("alert: : Leave A Review [Ok] [Cancel]", phone.Startup);
             Assert.DoesNotContain("Donate To App", phone.Startup);
-            Assert.Contains("review: market://details?id=YOUR_STORE_APP_ID", phone.Do("answer Ok"));
+            Assert.Contains("review: market://details?id=com.cytedor.tachalo", phone.Do("answer Ok"));
             Assert.DoesNotContain("Leave A Review", new Phone(storage).Startup);
         }
 

@@ -21,6 +21,11 @@ namespace CrossItOff.Tests
             Assert.True(Phone.Count(shot, DarkRed, 100, 460, 200, 505) > 200);
             Assert.Equal(0, Phone.Count(shot, DarkRed, 0, 505, 720, 900));
 
+            phone.Do("touch 4 pressed 400 500", "touch 4 released 400 500", "type TextEntry one\\n\\nwas", "tap ButtonAccept");
+            shot = phone.Shot();
+            Assert.Equal(0, Phone.Count(shot, DarkRed, 400, 505, 520, 558));
+            Assert.True(Phone.Count(shot, DarkRed, 400, 562, 520, 585) > 100);
+
             phone.Do("touch 2 pressed 100 700", "touch 2 released 100 700", "tap FontFamilyButton");
             Assert.Contains("Label #serif \"Serif\"", phone.Do("screen"));
             Assert.Contains("#FontFamilyButton \"Serif\"", phone.Do("tap serif", "screen"));

@@ -95,14 +95,11 @@ namespace CrossItOff
         {
             string[] T = text.Split('\n');
             int sum = 0;
-            SKRect SKR = new SKRect();
 
             for (int i = 0; i < T.Length; i++)
             {
                 canvas.DrawText(T[i], location.X, location.Y + sum, paint);
-                paint.MeasureText(T[i], ref SKR);
-                double d = SKR.Height * 0.3;
-                sum += (int)SKR.Height + (int)d;
+                sum += (int)paint.FontSpacing;
             }
         }
 

@@ -97,7 +97,7 @@ namespace CrossItOff
                 {
                     if (await Current.MainPage.DisplayAlert("", AppResources.ReviewApp, AppResources.Ok, AppResources.Cancel))
                     {
-                        CrossStoreReview.Current.OpenStoreReviewPage("YOUR_STORE_APP_ID");
+                        CrossStoreReview.Current.OpenStoreReviewPage(Xamarin.Essentials.AppInfo.PackageName);
                        
                         Settings.DateAskReview = DateTime.MaxValue;
                     }
