@@ -130,7 +130,6 @@ namespace CrossItOff
                 var file = await CrossMedia.Current.TakePhotoAsync(options);
                 if (file == null) { return; }
                 PhotoPath = file.Path;
-                var filename = new FileInfo(file.AlbumPath).Name;
                 ResetScene();
                 SetPicture(file.GetStream());
                 Settings.LastPhotoPath = null; //null bc is temporal
@@ -168,11 +167,11 @@ namespace CrossItOff
                                 {
                                     App.Utils.DeleteCameraShot(PhotoPath);
                                 }
-                                float scale = (float)CanvasView.CanvasSize.Width / (float)Bitmap.Width;
-                                float Width = Bitmap.Width * scale;
-                                float Height = Bitmap.Height * scale;
+                                float scale = CanvasView.CanvasSize.Width / Bitmap.Width;
+                                float width = Bitmap.Width * scale;
+                                float height = Bitmap.Height * scale;
 
-                                var info = new SKImageInfo((int)Width, (int)Height);
+                                var info = new SKImageInfo((int)width, (int)height);
                                 Bitmap = Bitmap.Resize(info, SKFilterQuality.Medium);
                                 CanvasView.InvalidateSurface();
                             }
@@ -298,8 +297,8 @@ namespace CrossItOff
 
         private SKPoint RotatePoint(SKPoint point, int cx, int cy, float rad)
         {
-            float sinRad = (float)Math.Sin((double)rad);
-            float cosRad = (float)Math.Cos((double)rad);
+            float sinRad = (float)Math.Sin(rad);
+            float cosRad = (float)Math.Cos(rad);
             float translateX = point.X - cx;
             float translateY = point.Y - cy;
             float xnew = translateX * cosRad - translateY * sinRad;
@@ -320,9 +319,7 @@ namespace CrossItOff
                 {
                     if (_vm.IsZooming)
                     {
-                        TouchActionType type = args.Type;
-                        Point pt = args.Location;
-                        _touchGestureRecognizer.ProcessTouchEvent(args.Id, type, new SKPoint(ConvertToPixel((float)pt.X), ConvertToPixel((float)pt.Y)));
+                        _touchGestureRecognizer.ProcessTouchEvent(args.Id, args.Type, new SKPoint(ConvertToPixel((float)args.Location.X), ConvertToPixel((float)args.Location.Y)));
                     }
                     else if (_willWrite)
                     {
