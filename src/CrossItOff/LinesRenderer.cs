@@ -26,9 +26,9 @@ namespace CrossItOff
             {
                 var t = all[i];
 
-                if (t is CrossItOff.Models.FingerPaintPolyline)
+                if (t is FingerPaintPolyline)
                 {
-                    var polyline = t as CrossItOff.Models.FingerPaintPolyline;
+                    var polyline = t as FingerPaintPolyline;
 
                     _paint.Color = polyline.StrokeColor.ToSKColor();
                     _paint.StrokeWidth = polyline.StrokeWidth;
@@ -39,32 +39,32 @@ namespace CrossItOff
                 {
                     try
                     {
-                        var polyline = t as PaintText;
+                        var paintText = t as PaintText;
                         SKTypeface typeface;
-                        if (polyline.FontPick.ttf != null)
+                        if (paintText.FontPick.ttf != null)
                         {
-                            typeface = App.Utils.GetSkiaTypefaceFromAssetFont(polyline.FontPick.ttf);
+                            typeface = App.Utils.GetSkiaTypefaceFromAssetFont(paintText.FontPick.ttf);
                         }
                         else
                         {
                             typeface = SKTypeface.FromFamilyName(
-                                polyline.FontPick.Name,
-                                polyline.FontAttributes.HasFlag(FontAttributes.Bold) ? SKFontStyleWeight.Bold : SKFontStyleWeight.Normal,
+                                paintText.FontPick.Name,
+                                paintText.FontAttributes.HasFlag(FontAttributes.Bold) ? SKFontStyleWeight.Bold : SKFontStyleWeight.Normal,
                                 SKFontStyleWidth.Normal,
-                                 polyline.FontAttributes.HasFlag(FontAttributes.Italic) ? SKFontStyleSlant.Italic : SKFontStyleSlant.Upright
+                                 paintText.FontAttributes.HasFlag(FontAttributes.Italic) ? SKFontStyleSlant.Italic : SKFontStyleSlant.Upright
                             );
                         }
 
-                        var sKPaint = new SKPaint
+                        var textPaint = new SKPaint
                         {
-                            Color = polyline.TextColor.ToSKColor(),
+                            Color = paintText.TextColor.ToSKColor(),
                             Style = SKPaintStyle.Fill,
-                            BlendMode = polyline.BlendMode,
-                            TextSize = polyline.TextSize,
+                            BlendMode = paintText.BlendMode,
+                            TextSize = paintText.TextSize,
                             Typeface = typeface
                         };
 
-                        DrawString(polyline.Text, canvas, sKPaint, polyline.Location);
+                        DrawString(paintText.Text, canvas, textPaint, paintText.Location);
                     }
                     catch(Exception ex)
                     {
@@ -93,12 +93,12 @@ namespace CrossItOff
 
         void DrawString(string text, SKCanvas canvas, SKPaint paint, SKPoint location)
         {
-            string[] T = text.Split('\n');
+            string[] lines = text.Split('\n');
             int sum = 0;
 
-            for (int i = 0; i < T.Length; i++)
+            for (int i = 0; i < lines.Length; i++)
             {
-                canvas.DrawText(T[i], location.X, location.Y + sum, paint);
+                canvas.DrawText(lines[i], location.X, location.Y + sum, paint);
                 sum += (int)paint.FontSpacing;
             }
         }
