@@ -31,7 +31,7 @@ namespace CrossItOff
 
         private void RefreshSelected(View v)
         {
-            foreach (var item in v.LogicalChildren.Where(x => true))
+            foreach (var item in v.LogicalChildren)
             {
                 if (item is ColorPickerControl)
                 {
@@ -39,7 +39,7 @@ namespace CrossItOff
                 }
                 else if (item is View)
                 {
-                    if ((item as View).LogicalChildren.Where(x => true).Count() > 0)
+                    if ((item as View).LogicalChildren.Count() > 0)
                     {
                         RefreshSelected((View)item);
                     }

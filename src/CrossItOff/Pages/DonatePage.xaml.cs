@@ -35,8 +35,8 @@ namespace CrossItOff
 
         private async void ButtonDonate_OnClick(object sender, EventArgs e)
         {
-            var voidSender = (VisualElement)sender;
-            voidSender.IsEnabled = false;
+            var element = (VisualElement)sender;
+            element.IsEnabled = false;
 
             //Try to purchase
             if (await PurchaseClient.PurchaseItem(((sender as View)?.BindingContext as InAppBillingProduct).ProductId))
@@ -48,7 +48,7 @@ namespace CrossItOff
                 CloseButton_Clicked(null, null);
             }
 
-            voidSender.IsEnabled = true;
+            element.IsEnabled = true;
         }
 
         private async void CloseButton_Clicked(object sender, EventArgs e)

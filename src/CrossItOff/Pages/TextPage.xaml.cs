@@ -73,11 +73,11 @@ namespace CrossItOff
 
         void ButtonSize_Clicked(System.Object sender, System.EventArgs e)
         {
-            int fontSize = sender == ButtonSizeBig ? 2 : -2;
+            int fontSizeStep = sender == ButtonSizeBig ? 2 : -2;
 
-            if (TextEntry.FontSize + fontSize <= 38 && TextEntry.FontSize + fontSize >= 14)
+            if (TextEntry.FontSize + fontSizeStep <= 38 && TextEntry.FontSize + fontSizeStep >= 14)
             {
-                TextEntry.FontSize = TextEntry.FontSize + fontSize;
+                TextEntry.FontSize = TextEntry.FontSize + fontSizeStep;
                 Settings.TextSize = TextEntry.FontSize;
                 TextEntry.Refresh();
             }
@@ -119,13 +119,13 @@ namespace CrossItOff
         {
             try
             {
-                FontPicker FontPicker = new FontPicker(TextEntry.Text?.Length > 3 ? TextEntry.Text : null);
-                FontPicker.Disappearing += (s, ev) =>
+                FontPicker fontPicker = new FontPicker(TextEntry.Text?.Length > 3 ? TextEntry.Text : null);
+                fontPicker.Disappearing += (s, ev) =>
                 {
                     FontPick = Settings.SelectedFontPick;
                     SetUI();
                 };
-                await PopupNavigation.Instance.PushAsync(FontPicker, false);
+                await PopupNavigation.Instance.PushAsync(fontPicker, false);
             }
             catch (Exception) {}
         }
