@@ -47,7 +47,6 @@ namespace CrossItOff.Droid
             RewardedAd.RewardedVideoAdListener = new AdRewarded();
             RewardedAd.UserId = Common.AdMobKey;
 
-            var adParams = new AdRequest.Builder();
             LoadAd();
         }
 

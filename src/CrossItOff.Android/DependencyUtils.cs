@@ -36,7 +36,6 @@ namespace CrossItOff.Droid
 				System.IO.FileInfo info = new System.IO.FileInfo(source);
 				var name = info.Name;
 
-				var folderPath = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDcim);
 				file = new File(GetBaseFolderPath(true), name);
 				if (file.Exists())
 				{
@@ -121,7 +120,7 @@ namespace CrossItOff.Droid
 
 		public string Save(Stream stream, FileLocation location, string filePath = null)
 		{
-			string data = string.Empty;
+			string path = string.Empty;
 
 			try
 			{
@@ -131,7 +130,7 @@ namespace CrossItOff.Droid
 				switch (location)
 				{
 					case FileLocation.Location:
-						data = filePath;
+						path = filePath;
 						break;
 
 					case FileLocation.SharedImage:
@@ -144,26 +143,26 @@ namespace CrossItOff.Droid
 						}
 
 						filePath = filePath ?? $"CIOFF{DateTime.Now:yyMMddTHHmmss}.jpg";
-						data = Path.Combine(external, filePath);
+						path = Path.Combine(external, filePath);
 						break;
 
 					case FileLocation.TemporarySharedStorage:
-						data = Android.App.Application.Context.FilesDir.AbsolutePath + File.Separator +
+						path = Android.App.Application.Context.FilesDir.AbsolutePath + File.Separator +
 							   $"CIOFF{DateTime.Now:yyMMddTHHmmss}.jpg";
 						break;
 
 					default:
-						data = new File(Platform.CurrentActivity.GetExternalFilesDir(Android.OS.Environment.DirectoryPictures),
+						path = new File(Platform.CurrentActivity.GetExternalFilesDir(Android.OS.Environment.DirectoryPictures),
 										"temp.jpg").ToString();
 						break;
 				}
 
-				using (var os = new FileStream(data, FileMode.OpenOrCreate))
+				using (var os = new FileStream(path, FileMode.OpenOrCreate))
 				{
 					bitmap.Compress(Bitmap.CompressFormat.Jpeg, 80, os);
 				}
 
-				MediaScannerConnection.ScanFile(Platform.CurrentActivity, new string[] { data }, null, null);
+				MediaScannerConnection.ScanFile(Platform.CurrentActivity, new string[] { path }, null, null);
 			}
 			catch (UnauthorizedAccessException)
 			{
@@ -177,7 +176,7 @@ namespace CrossItOff.Droid
 				Log.Error("CrossItOff", $"Error saving image on {location}: {ex}");
 			}
 
-			return data;
+			return path;
 		}
 
 		public void DeleteFile(string path)
@@ -188,7 +187,7 @@ namespace CrossItOff.Droid
 
 		public void CheckAppPermissions()
 		{
-			if ((int)Build.VERSION.SdkInt < 23)
+			if (Build.VERSION.SdkInt < BuildVersionCodes.M)
 			{
 				return;
 			}

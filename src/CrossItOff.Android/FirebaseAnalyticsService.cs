@@ -10,7 +10,7 @@ namespace CrossItOff.Droid
 {
 	public class FirebaseAnalyticsService : IFirebaseAnalyticsService
 	{
-		public void LogEvent(string eventId) { LogEvent(eventId, (IDictionary<string, string>)null); }
+		public void LogEvent(string eventId) { LogEvent(eventId, null); }
 
 		public void LogEvent(string eventId, string paramName, string value) { LogEvent(eventId, new Dictionary<string, string> { { paramName, value } }); }
 
