@@ -29,7 +29,6 @@ namespace Android.OS
 
     public static class Environment
     {
-        public const string DirectoryDcim = "DCIM";
         public const string DirectoryPictures = "Pictures";
 
         public static Java.IO.File GetExternalStoragePublicDirectory(string type) => new Java.IO.File(System.IO.Path.Combine(Android.Runtime.Phone.StorageRoot, type));

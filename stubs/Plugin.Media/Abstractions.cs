@@ -34,16 +34,14 @@ namespace Plugin.Media.Abstractions
         private readonly Func<Stream> streamGetter;
         private readonly Func<Stream> streamGetterForExternalStorage;
 
-        public MediaFile(string path, Func<Stream> streamGetter, Func<Stream> streamGetterForExternalStorage = null, string albumPath = null)
+        public MediaFile(string path, Func<Stream> streamGetter, Func<Stream> streamGetterForExternalStorage = null)
         {
             Path = path;
-            AlbumPath = albumPath;
             this.streamGetter = streamGetter;
             this.streamGetterForExternalStorage = streamGetterForExternalStorage ?? streamGetter;
         }
 
         public string Path { get; }
-        public string AlbumPath { get; }
         public Stream GetStream() => streamGetter();
         public Stream GetStreamWithImageRotatedForExternalStorage() => streamGetterForExternalStorage();
     }

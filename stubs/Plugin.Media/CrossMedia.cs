@@ -33,7 +33,7 @@ namespace Plugin.Media
                 path = Path.Combine(dir, $"{name}_{i}.jpg");
             }
             File.WriteAllBytes(path, bytes);
-            return Task.FromResult(new MediaFile(path, () => File.OpenRead(path), null, path));
+            return Task.FromResult(new MediaFile(path, () => File.OpenRead(path)));
         }
 
         public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null, CancellationToken token = default)
@@ -41,7 +41,7 @@ namespace Plugin.Media
             var path = CrossMedia.DevicePhotoPath;
             options ??= new PickMediaOptions();
             var bytes = HeldPhoto(options.PhotoSize, options.CompressionQuality);
-            return Task.FromResult(bytes == null ? null : new MediaFile(path, () => new MemoryStream(bytes, false), null, path));
+            return Task.FromResult(bytes == null ? null : new MediaFile(path, () => new MemoryStream(bytes, false)));
         }
 
         private static byte[] HeldPhoto(PhotoSize photoSize, int quality)
