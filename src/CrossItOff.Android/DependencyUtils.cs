@@ -157,7 +157,7 @@ namespace CrossItOff.Droid
 						break;
 				}
 
-				using (var os = new FileStream(path, FileMode.OpenOrCreate))
+				using (var os = new FileStream(path, FileMode.Create))
 				{
 					bitmap.Compress(Bitmap.CompressFormat.Jpeg, 80, os);
 				}
@@ -166,6 +166,7 @@ namespace CrossItOff.Droid
 			}
 			catch (UnauthorizedAccessException)
 			{
+				path = null;
 				Device.BeginInvokeOnMainThread(async () => {
 					await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("", AppResources.NeedToAcceptPermissions, AppResources.Ok);
 					CheckAppPermissions();
@@ -174,6 +175,7 @@ namespace CrossItOff.Droid
 			catch (Exception ex)
 			{
 				Log.Error("CrossItOff", $"Error saving image on {location}: {ex}");
+				path = null;
 			}
 
 			return path;

@@ -32,7 +32,11 @@ namespace CrossItOff.Tests
 
             var share = Regex.Match(phone.Do("tap ShareButton"), @"share: image/\* content://com\.cytedor\.tachalo\.fileprovider/(\S+)");
             Assert.True(share.Success);
-            Assert.True(Phone.Near(DarkRed, SKBitmap.Decode(Path.Combine(phone.Storage, share.Groups[1].Value)).GetPixel(360, 700)));
+            var shared = Path.Combine(phone.Storage, share.Groups[1].Value);
+            Assert.True(Phone.Near(DarkRed, SKBitmap.Decode(shared).GetPixel(360, 700)));
+            var length = new FileInfo(shared).Length;
+            phone.Do("tap UndoButton", "tap UndoButton", "tap ShareButton");
+            Assert.True(new FileInfo(shared).Length < length);
 
             phone = new Phone(phone.Storage);
             Assert.True(Phone.Near(DarkRed, phone.Shot().GetPixel(360, 700)));
@@ -51,6 +55,20 @@ namespace CrossItOff.Tests
             phone.Do("photo " + Phone.Photo(phone.Storage, "w.jpg", SKColors.White, 400, 300), "tap OpenButton");
 
             Assert.Contains("alert: : You need to accept all permissions in settings to process images [Ok]", phone.Do("tap SaveButton"));
+        }
+
+        [Fact]
+        public void ShareThatTheStorageRefusesHandsNothingOn()
+        {
+            var phone = new Phone(Phone.NewStorage());
+            var appPictures = Path.Combine(phone.Storage, "Android/data/com.cytedor.tachalo/files/Pictures");
+            Directory.CreateDirectory(Path.GetDirectoryName(appPictures));
+            Directory.CreateSymbolicLink(appPictures, "/sys/kernel");
+            phone.Do("photo " + Phone.Photo(phone.Storage, "w.jpg", SKColors.White, 400, 300), "tap OpenButton");
+
+            var output = phone.Do("tap ShareButton");
+            Assert.Contains("alert: : You need to accept all permissions in settings to process images [Ok]", output);
+            Assert.DoesNotContain("share:", output);
         }
     }
 }
