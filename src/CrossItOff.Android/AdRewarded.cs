@@ -11,6 +11,7 @@ namespace CrossItOff.Droid
     public class AdRewarded : AdListener, IRewardedVideoAdListener, IAdRewarded, IAdIntersitial
     {
         public static IRewardedVideoAd RewardedAd;
+        private static bool showWhenLoaded;
 
         public AdRewarded() { }
 
@@ -30,7 +31,14 @@ namespace CrossItOff.Droid
 
         void IRewardedVideoAdListener.OnRewardedVideoAdLeftApplication() { }
 
-        void IRewardedVideoAdListener.OnRewardedVideoAdLoaded() { }
+        void IRewardedVideoAdListener.OnRewardedVideoAdLoaded()
+        {
+            if (showWhenLoaded)
+            {
+                showWhenLoaded = false;
+                RewardedAd.Show();
+            }
+        }
 
         void IRewardedVideoAdListener.OnRewardedVideoAdOpened() { }
 
@@ -74,9 +82,12 @@ namespace CrossItOff.Droid
                         Initialize();
 
                     if (!RewardedAd.IsLoaded)
+                    {
+                        showWhenLoaded = true;
                         LoadAd();
-
-                    RewardedAd.Show();
+                    }
+                    else
+                        RewardedAd.Show();
                 }
             }
             catch (Exception ex)
