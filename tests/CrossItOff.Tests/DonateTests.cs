@@ -48,6 +48,8 @@ namespace CrossItOff.Tests
             var dialog = phone.Do("tap PencilButton", "tap ZoomButton", "screen");
             Assert.StartsWith("DialogPage", dialog);
             Assert.DoesNotContain("#DonateButton", dialog);
+            Assert.Contains("要解锁缩放功能吗", dialog);
+            Assert.Contains("要解锁书写功能吗", phone.Do("back", "tap PencilButton", "tap TextButton", "screen"));
         }
     }
 }

@@ -13,7 +13,8 @@ namespace CrossItOff.Tests
         {
             var phone = new Phone(Phone.NewStorage());
             phone.Do("photo " + Phone.Photo(phone.Storage, "a.jpg", SKColors.White, 400, 300), "tap OpenButton");
-            phone.Do("tap PencilButton", "tap TextButton", "tap WatchButton", "tap PencilButton", "tap TextButton");
+            Assert.Contains("#DescriptionLabel \"Unlock Write\"", phone.Do("tap PencilButton", "tap TextButton", "screen"));
+            phone.Do("tap WatchButton", "tap PencilButton", "tap TextButton");
 
             Assert.StartsWith("TextPage", phone.Do("touch 1 pressed 100 500", "touch 1 released 100 500", "screen"));
             phone.Do("type TextEntry Hello", "tap ButtonAccept");

@@ -17,11 +17,12 @@ namespace CrossItOff
             {
                 TitleLabel.Text = title;
             }
+            DescriptionLabel.Text = type == Feature.Zoom ? AppResources.UnlockZoom : AppResources.UnlockWrite;
 
             if (!App.StoreAllowed)
             {
                 DonateButton.IsVisible = false;
-                DescriptionLabel.Text = "您只需观看视频即可解锁此功能一天。\r\n要解锁缩放功能吗？";
+                DescriptionLabel.Text = "您只需观看视频即可解锁此功能一天。\r\n" + (type == Feature.Zoom ? "要解锁缩放功能吗？" : "要解锁书写功能吗？");
             }
 
         }

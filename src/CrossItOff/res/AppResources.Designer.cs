@@ -255,6 +255,15 @@ namespace CrossItOff {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Unlock Write.
+        /// </summary>
+        public static string UnlockWrite {
+            get {
+                return ResourceManager.GetString("UnlockWrite", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Unlock Zoom.
         /// </summary>
         public static string UnlockZoom {
