@@ -55,10 +55,12 @@ namespace CrossItOff.Tests
             phone.Do("photo " + Phone.Photo(phone.Storage, "w.jpg", SKColors.White, 400, 300), "tap OpenButton");
 
             Assert.Contains("alert: : You need to accept all permissions in settings to process images [Ok]", phone.Do("tap SaveButton"));
+            phone.Do("tap CameraButton", "tap SaveButton");
+            Assert.Single(Directory.GetFiles(Path.Combine(phone.Storage, "Android/data/com.cytedor.tachalo/files/Pictures"), "IMG_*"));
         }
 
         [Fact]
-        public void ShareThatTheStorageRefusesHandsNothingOn()
+        public void ShareThatTheStorageRefusesHandsNothingOnSaysSoAndIsNotRetried()
         {
             var phone = new Phone(Phone.NewStorage());
             var appPictures = Path.Combine(phone.Storage, "Android/data/com.cytedor.tachalo/files/Pictures");
@@ -69,6 +71,9 @@ namespace CrossItOff.Tests
             var output = phone.Do("tap ShareButton");
             Assert.Contains("alert: : You need to accept all permissions in settings to process images [Ok]", output);
             Assert.DoesNotContain("share:", output);
+            Assert.Contains("alert: : An error ocurred [Ok]", output);
+            Directory.Delete(appPictures);
+            Assert.DoesNotContain("share:", phone.Do("touch 1 pressed 100 500", "touch 1 released 100 500"));
         }
     }
 }

@@ -162,6 +162,7 @@ namespace CrossItOff
                         {
                             try
                             {
+                                Bitmap?.Dispose();
                                 Bitmap = SKBitmap.Decode(stream);
                                 if (deleteAfterLoad)
                                 {
@@ -172,7 +173,9 @@ namespace CrossItOff
                                 float height = Bitmap.Height * scale;
 
                                 var info = new SKImageInfo((int)width, (int)height);
+                                var decoded = Bitmap;
                                 Bitmap = Bitmap.Resize(info, SKFilterQuality.Medium);
+                                decoded.Dispose();
                                 CanvasView.InvalidateSurface();
                             }
                             catch (Exception ex)
@@ -207,7 +210,7 @@ namespace CrossItOff
                 canvas.Clear();
 
                 //Leaving page and comming back
-                if (!string.IsNullOrEmpty(Settings.LastPhotoPath) && Bitmap == null)
+                if (!string.IsNullOrEmpty(Settings.LastPhotoPath) && Bitmap == null && !Loader.IsVisible)
                 {
                     App.Utils.CheckAppPermissions();
                     Stream stream = App.Utils.GetImageStreamFromPath(Settings.LastPhotoPath);
@@ -227,7 +230,8 @@ namespace CrossItOff
 
                     if (_shareFlag || _saveFlag)
                     {
-                        Stream img = surface.Snapshot().Encode(SKEncodedImageFormat.Jpeg, 80).AsStream(true);
+                        using var snapshot = surface.Snapshot();
+                        using Stream img = snapshot.Encode(SKEncodedImageFormat.Jpeg, 80).AsStream(true);
                         if (_shareFlag)
                         {
                             App.Utils.Share(img);
@@ -246,7 +250,7 @@ namespace CrossItOff
                                 Settings.LastPhotoPath = App.Utils.Save(img, FileLocation.PicFolder, filename);
 
                                 //if it was taken with camera we need to delete the temp file.
-                                if (!Settings.CurrentImageIsFromGallery)
+                                if (!Settings.CurrentImageIsFromGallery && Settings.LastPhotoPath != null)
                                 {
                                     App.Utils.DeleteFile(Settings.LastPhotoTakenPath);
                                 }
@@ -264,7 +268,9 @@ namespace CrossItOff
             }
             catch (Exception ex)
             {
+                _shareFlag = _saveFlag = false;
                 Loader.IsVisible = false;
+                DisplayAlert(string.Empty, AppResources.GenericError, AppResources.Ok);
             }
         }
 
